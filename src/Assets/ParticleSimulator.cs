@@ -2,6 +2,11 @@ using UnityEngine;
 
 public partial class ParticleSimulator : MonoBehaviour
 {
+    public float m, k, g, c, FmouseModulus;
+    public Vector3 P0;
+    public GameObject center;
+    Vector3 rcm, P, v, F, Fmouse;
+
     public ParticleSimulator()
     {
         m = 1.0f;

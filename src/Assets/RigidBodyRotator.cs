@@ -2,6 +2,9 @@ using UnityEngine;
 
 public partial class RigidBodyRotator : MonoBehaviour
 {
+    public Vector3 w;
+    Quaternion q;
+
     // Start is called before the first frame update
     void Start()
     {

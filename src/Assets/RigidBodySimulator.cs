@@ -2,6 +2,14 @@ using UnityEngine;
 
 public partial class RigidBodySimulator : MonoBehaviour
 {
+    public float m, k, g, b, c, FmouseModulus;
+    public Matrix4x4 Ibodyinv;
+    public Vector3 P0, L0;
+    public GameObject center;
+    Vector3 rcm, P, L, v, w, F, T, Fmouse, Tmouse;
+    Quaternion q;
+    Matrix4x4 R, Iinv;
+
     public RigidBodySimulator()
     {
         m = 1.0f;
