@@ -4,7 +4,7 @@ using Xunit;
 // Drives the scripts as the engine does: Start once, then Update each frame.
 public class ScriptTests
 {
-    const float dt = 0.02f;
+    const float dt = 0.01f; // a frame time other than the fixed step
     readonly GameObject center;
 
     public ScriptTests()
@@ -12,6 +12,7 @@ public class ScriptTests
         GameObject.all.Clear();
         center = new();
         Input.mouseButtons = new bool[3];
+        Time.deltaTime = dt;
     }
 
     static T Run<T>(Vector3 position, int frames, System.Action<T> set = null) where T : Component, new()
@@ -78,7 +79,7 @@ public class ScriptTests
     [Fact]
     public void RotatorTurnsHalfRoundInOneSecondAtPi()
     {
-        var r = Run<RigidBodyRotator>(Vector3.zero, 50, s => s.w = new(0, 3.1415927f, 0)).transform.rotation;
+        var r = Run<RigidBodyRotator>(Vector3.zero, 100, s => s.w = new(0, 3.1415927f, 0)).transform.rotation;
         Assert.Equal(1, System.Math.Abs(r.y), 4);
     }
 }

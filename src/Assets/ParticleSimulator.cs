@@ -72,7 +72,7 @@ public partial class ParticleSimulator : MonoBehaviour
 
     private void EulerSolveODE()
     {
-        float dt = Time.fixedDeltaTime;
+        float dt = Time.deltaTime;
 
         rcm += v * dt;
         P += F * dt;

@@ -14,7 +14,7 @@ public partial class RigidBodyRotator : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        float angle = w.magnitude * Time.fixedDeltaTime;
+        float angle = w.magnitude * Time.deltaTime;
         Vector3 axis = w.normalized;
         Quaternion rotator = new Quaternion(
             axis.x * Mathf.Sin(angle/2.0f), axis.y * Mathf.Sin(angle/2.0f), axis.z * Mathf.Sin(angle/2.0f), 

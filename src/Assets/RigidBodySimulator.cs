@@ -89,7 +89,7 @@ public partial class RigidBodySimulator : MonoBehaviour
     
     private void EulerSolveODE()
     {
-        float dt = Time.fixedDeltaTime;
+        float dt = Time.deltaTime;
 
         rcm += v * dt;
         P += F * dt;

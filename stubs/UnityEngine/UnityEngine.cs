@@ -53,7 +53,7 @@ public static class Mathf
     public static float Sqrt(float f) => MathF.Sqrt(f);
 }
 
-public static class Time { public static float fixedDeltaTime = 0.02f; }
+public static class Time { public static float deltaTime = 0.02f; }
 
 public enum Color { white, red }
 
