@@ -118,12 +118,10 @@ public partial class RigidBodySimulator : MonoBehaviour
 
     Vector3 GravitationalForce()
     {
-        float r; Vector3 m12;
         Vector3 disp = rcm - center.transform.position;
-        r = disp.magnitude;
-        m12 = (rcm - center.transform.position).normalized;
+        float r = disp.magnitude;
 
-        return -g * m / (r * r) * m12;
+        return -g * m / (r * r) * disp.normalized;
     }
 
     Vector3 DragForce()
